@@ -96,7 +96,7 @@ namespace ValreRex.NameChecker
 		/// <returns>IVITCatalogAccess</returns>
 		static public IVITCatalogAccess CreateCatalogAccess(System.Xml.XmlDocument xDoc)
 		{
-			IVITCatalogAccess catalogAccess = new CALVARACatalogAccess();
+			CALVARACatalogAccess catalogAccess = new CALVARACatalogAccess();
 			VITXML xml = new VITXML(xDoc);
 			// Holds the name of the catalog or exception list being read, so an error message can
 			// say where it failed.

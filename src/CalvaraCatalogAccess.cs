@@ -1,8 +1,6 @@
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using ValreRex.Utilities;
 using System.Collections;
-using ValreRex.Utilities.Interfaces;
 
 namespace ValreRex.NameChecker
 {

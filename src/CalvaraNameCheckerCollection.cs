@@ -1,5 +1,4 @@
 using System;
-using ValreRex.Utilities;
 using System.Collections;
 using System.Runtime.InteropServices;
 

@@ -513,7 +513,7 @@ namespace ValreRex.NameChecker
 			}
 			else
 			{
-				bool bInvalid = eResult == E_RESULT.INVALID_DONT_ACCEPT || eResult == E_RESULT.CANCEL_ALL;
+				bool bInvalid = eResult == E_RESULT.NOT_VALID || eResult == E_RESULT.CANCEL_ALL;
 				SetStatusLED(pBLEDStatus, bInvalid ? LED_States.ERROR : LED_States.OK);
 				lblValidByExecption.Visible = false;
 				lblTolerated.Visible = false;

@@ -360,7 +360,7 @@ namespace ValreRex.NameChecker
 					ptPos.X += lb.Width;
 					ptPos.X = Math.Max(ptPos.X, nPartRight);
 				}
-				else if (pattern_elem.EditMode != CALVARANamePattern.CALVARAPatternElement.E_EDIT.NoEdit)
+				else if (pattern_elem.EditMode != CALVARANamePattern.CALVARAPatternElement.E_EDIT.No)
 				{
 					Point ptTbPos = new Point(ptPos.X, ptPos.Y + CONTROL_OFFSET);
 					TextBox tb    = CreateTextBox(ptTbPos);
@@ -527,7 +527,7 @@ namespace ValreRex.NameChecker
 								pattern_elem.ControlCollection.Add(lb);
 							}
 						}
-						else if (pattern_elem.EditMode != CALVARANamePattern.CALVARAPatternElement.E_EDIT.NoEdit)
+						else if (pattern_elem.EditMode != CALVARANamePattern.CALVARAPatternElement.E_EDIT.No)
 						{
 							TextBox tb  = pattern_elem.ControlCollection[pattern_elem.ControlCollection.Count-1] as TextBox;
 							Point   pt2 = tb.Location;
@@ -594,7 +594,7 @@ namespace ValreRex.NameChecker
 								if (!bParentOptional || colCatalog == null || colCatalog[sub] == null)
 								{
 									int nBetterChance = 0;
-									bool bChance = CALVARANamePattern.SomeFurtherCatalogMatchingBetter(sub, m_NamePattern.Pattern, pattern_elem, ref colCatalog, ref nBetterChance);
+									CALVARANamePattern.SomeFurtherCatalogMatchingBetter(sub, m_NamePattern.Pattern, pattern_elem, ref colCatalog, ref nBetterChance);
 									if (nBetterChance > 1)
 									{
 										sub = strName.Substring(0, nBetterChance);
@@ -646,7 +646,7 @@ namespace ValreRex.NameChecker
 								{
 									int nBetterChance = 0;
 									colCatalog = null;
-									bool bChance = CALVARANamePattern.SomeFurtherCatalogMatchingBetter(sub, m_NamePattern.Pattern, pattern_elem, ref colCatalog, ref nBetterChance);
+									CALVARANamePattern.SomeFurtherCatalogMatchingBetter(sub, m_NamePattern.Pattern, pattern_elem, ref colCatalog, ref nBetterChance);
 									// A following catalog can match a longer prefix. The current
 									// element then gives up its text (sub = "") so the next
 									// element takes it.
@@ -913,7 +913,7 @@ namespace ValreRex.NameChecker
 							continue;
 						}
 					}
-					else if (pattern_elem.EditMode != CALVARANamePattern.CALVARAPatternElement.E_EDIT.NoEdit) 
+					else if (pattern_elem.EditMode != CALVARANamePattern.CALVARAPatternElement.E_EDIT.No) 
 					{
 						// Free text runs up to the next delimiter, or to the end of the name when
 						// there is none or it is not found.
