@@ -38,7 +38,18 @@ namespace ValreRex.NameChecker
 
 		public bool InitNameChecker(string strXMLFilePath, bool bShowConnectionError)
 		{
-			return false;
+			CALVARAXmlAccess xmlAccess = new CALVARAXmlAccess();
+			IVITPatternAccess accessPattern = xmlAccess.CreatePatternAccessVB(strXMLFilePath);
+			IVITCatalogAccess accessCatalog = xmlAccess.CreateCatalogAccessVB(strXMLFilePath);
+			if (accessPattern==null || accessCatalog==null)
+			{
+				if (bShowConnectionError)
+				{
+					MessageBox.Show(null, "Loading XML Configuration file failed!\nFile: " + strXMLFilePath, "CALVARA NameChecker", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+				}
+				return false;
+			}
+			return InitNameChecker(accessPattern, accessCatalog);
 		}
 
 		public string DefaultNameChecker
@@ -92,10 +103,7 @@ namespace ValreRex.NameChecker
 				if (nameChecker==null)
 				{
 					strErrorMsg += "No Name Checker available at all!";
-					// With no checker loaded at all, the name is reported as VALID rather than
-					// rejected; callers cannot tell this case from a real pass except by the
-					// message.
-					return E_RESULT.VALID;
+					return E_RESULT.NOT_VALID;
 				}
 			}
 
@@ -128,11 +136,10 @@ namespace ValreRex.NameChecker
 
 			string strErrMsg, strLongName;
 			
-			foreach (DictionaryEntry de in m_NameCheckersCollection)
+			foreach (CALVARANameChecker nameChecker in m_NameCheckersCollection)
 			{
 				strErrMsg = "";
 				strLongName = "";
-				CALVARANameChecker nameChecker = de.Value as CALVARANameChecker;
 				// strName is passed and received back, so each checker in turn sees the name as
 				// rewritten by the previous one, not the caller's original.
 				E_RESULT eResult = nameChecker.CheckName(strName,

@@ -618,6 +618,7 @@ namespace ValreRex.NameChecker
 							// front.
 							strTemp += strName[nTempLength];
 							nTempLength++;
+							continue;
 						}else
 						{
 							if (strCatalog != null)
@@ -767,7 +768,7 @@ namespace ValreRex.NameChecker
 								}
 								break;
 							}
-							else if (patterElem.Optional)
+							else if (patterElem.Optional || bDone)
 							{
 								strTemp = "";
 								break;
@@ -787,11 +788,7 @@ namespace ValreRex.NameChecker
 								if (nPos == -1)
 								{
 									// Error > no good match
-									if (!patterElem.Multiple)
-										break;
-									// When no later occurrence exists and the element is multiple,
-									// the loop runs again with the same candidate.
-									continue;
+									break;
 								}
 								strTemp = strName.Substring(nPos, patterElem.Text.Length);
 								nStringPosition += nPos;
@@ -802,7 +799,7 @@ namespace ValreRex.NameChecker
 						} else if (nStringLength < patterElem.Text.Length)
 						{
 							// Error, next text must be there
-							if (patterElem.Optional)
+							if (patterElem.Optional || bDone)
 							{
 								strTemp = "";
 								break;
@@ -819,9 +816,7 @@ namespace ValreRex.NameChecker
 								if (nPos == -1)
 								{
 									// Error > no good match
-									if (!patterElem.Multiple)
-										break;
-									continue;
+									break;
 								}
 								strTemp = strName.Substring(nPos, patterElem.Text.Length);
 								nStringPosition += nPos;
