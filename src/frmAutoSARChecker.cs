@@ -486,10 +486,7 @@ namespace ValreRex.NameChecker
 
 		private void cbNameBuilder_SelectedIndexChanged(object sender, EventArgs e)
 		{
-			string		strListItem = cbNameBuilder.Text;
-			int			nSpaceIndex = strListItem.IndexOf(' ', 0);
-			strListItem = strListItem.Substring(0, nSpaceIndex);
-			m_NameCheckerManager.DefaultNameChecker = strListItem;
+			m_NameCheckerManager.DefaultNameChecker = cbNameBuilder.Text;
 			SetStatusLED(pBLEDStatus, LED_States.Out);
 			lblValidByExecption.Visible = false;
 			lblTolerated.Visible = false;
@@ -536,17 +533,7 @@ namespace ValreRex.NameChecker
 			string		strName = tbName.Text.Trim();
 			E_TYPE		eType = E_TYPE.DO_TYPE_NO;
 
-			if (m_NameCheckerManager.BuildName(strName, out strName, ref eType))
-			{
-				tbName.Text = strName;
-				CALVARANameChecker calvaraNameChecker = (CALVARANameChecker)m_NameCheckerManager.NameCheckers[m_NameCheckerManager.DefaultNameChecker];
-
-				string strLongName, strErrorMsg;
-				E_RESULT eResult;
-				eResult = calvaraNameChecker.CheckName(strName, out strName, out strLongName, E_TYPE.DO_TYPE_NO, out strErrorMsg, true, true);
-				_DisplayResult(eResult);
-			}
-
+			bool bBuilt = m_NameCheckerManager.BuildName(strName, out strName, ref eType);
 			if (cbNameBuilder.Items.Count > 0)
 			{
 				int nIndex = cbNameBuilder.FindString(m_NameCheckerManager.DefaultNameChecker);
@@ -559,7 +546,18 @@ namespace ValreRex.NameChecker
 					cbNameBuilder.SelectedIndex = 0;
 				}
 			}
-			
+
+			if (bBuilt)
+			{
+				tbName.Text = strName;
+				CALVARANameChecker calvaraNameChecker = (CALVARANameChecker)m_NameCheckerManager.NameCheckers[m_NameCheckerManager.DefaultNameChecker];
+
+				string strLongName, strErrorMsg;
+				E_RESULT eResult;
+				eResult = calvaraNameChecker.CheckName(strName, out strName, out strLongName, E_TYPE.DO_TYPE_NO, out strErrorMsg, true, true);
+				_DisplayResult(eResult);
+			}
+
 		}
 
 
@@ -586,7 +584,6 @@ namespace ValreRex.NameChecker
 			string strLongName;
 			E_RESULT eResult = calvaraNameChecker.CheckName(strName, out strName, out strLongName, E_TYPE.DO_TYPE_NO, out strErrorMsg, bSilentOnSuccess:false, bSilentOnError:false);
 			tbName.Text = strName;
-			_DisplayResult(eResult);
 
 			int nIndex = cbNameBuilder.FindString(m_NameCheckerManager.DefaultNameChecker);
 			if (nIndex != -1)
@@ -597,6 +594,7 @@ namespace ValreRex.NameChecker
 			{
 				cbNameBuilder.SelectedIndex = 0;
 			}
+			_DisplayResult(eResult);
 		}
 
 	

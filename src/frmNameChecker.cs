@@ -352,7 +352,7 @@ namespace ValreRex.NameChecker
 			m_NamePattern = namePattern;
             // Ignore All is offered only when the manager allows invalid names and also enables
             // ignoring for all.
-            btIgnoreAll.Visible = m_NameCheckerManager.AllowInvalidNames && m_NameCheckerManager.EnableIgnore4All;
+            btIgnoreAll.Visible = m_NameCheckerManager != null && m_NameCheckerManager.AllowInvalidNames && m_NameCheckerManager.EnableIgnore4All;
             m_StatusCollection = StatusCollection;
 		}
 
