@@ -587,7 +587,7 @@ namespace ValreRex.NameChecker
                                 }
                             }
 						}
-						else
+						else if (!patterElem.Multiple)
 							strTemp = strName;
 					}
 				}

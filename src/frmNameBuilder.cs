@@ -610,7 +610,7 @@ namespace ValreRex.NameChecker
 								}
 							}
 						}
-						else
+						else if (pattern_elem.Multiple == false)
 						{
 							sub = strName;
 						}

@@ -1,6 +1,9 @@
 using System;
+using System.Drawing;
+using System.IO;
 using System.Threading;
 using System.Windows.Forms;
+using System.Xml;
 
 namespace ValreRex.NameChecker.Tests
 {
@@ -21,7 +24,7 @@ namespace ValreRex.NameChecker.Tests
 			thread.Start();
 			thread.Join();
 			if (error != null)
-				throw new Exception(error.Message, error);
+				throw new Exception(error.ToString(), error);
 		}
 
 		public static T Find<T>(Control parent, string name) where T : Control
@@ -30,7 +33,8 @@ namespace ValreRex.NameChecker.Tests
 		}
 
 		/// <summary>
-		/// When the next modal form of that name is shown, hands it to answer; answer must close it.
+		/// When the next modal form of that name (or type name) is shown, hands it to answer, which
+		/// must close it.
 		/// </summary>
 		public static void Answer(string formName, Action<Form> answer)
 		{
@@ -39,7 +43,7 @@ namespace ValreRex.NameChecker.Tests
 			{
 				foreach (Form form in Application.OpenForms)
 				{
-					if (form.Name == formName && form.Visible && form.Modal)
+					if ((form.Name == formName || form.GetType().Name == formName) && form.Visible)
 					{
 						Application.Idle -= idle;
 						answer(form);
@@ -50,9 +54,63 @@ namespace ValreRex.NameChecker.Tests
 			Application.Idle += idle;
 		}
 
-		public static void Click(Form form, string buttonName)
+		public static void Click(Control form, string buttonName)
 		{
 			Find<Button>(form, buttonName).PerformClick();
+		}
+
+		/// <summary>The colour of a status LED: the placeholder images are plain colour fields.</summary>
+		public static Color Led(Control form)
+		{
+			Color c = ((Bitmap)Find<PictureBox>(form, "pBLEDStatus").Image).GetPixel(12, 12);
+			return Color.FromArgb(c.R, c.G, c.B);
+		}
+
+		public static readonly Color Green = Color.FromArgb(0, 192, 0);
+		public static readonly Color Orange = Color.FromArgb(255, 165, 0);
+		public static readonly Color Red = Color.FromArgb(255, 0, 0);
+		public static readonly Color Grey = Color.FromArgb(128, 128, 128);
+	}
+
+	/// <summary>
+	/// The configuration that the program embeds, and small configurations written by a test.
+	/// </summary>
+	static class Config
+	{
+		public static string ShippedPath()
+		{
+			string path = Path.Combine(Path.GetTempPath(), "CALVARANameChecker.Tests.config");
+			using (Stream s = typeof(frmAutoSARChecker).Assembly.GetManifestResourceStream("ValreRex.NameChecker.CALVARANameChecker.config"))
+			using (FileStream f = File.Create(path))
+				s.CopyTo(f);
+			return path;
+		}
+
+		public static CALVARANameCheckerManager Shipped()
+		{
+			CALVARANameCheckerManager manager = new CALVARANameCheckerManager();
+			manager.InitNameChecker(ShippedPath(), false);
+			return manager;
+		}
+
+		public static CALVARANameChecker Checker(CALVARANameCheckerManager manager)
+		{
+			return (CALVARANameChecker)manager.NameCheckers["AUTOSAR 4.2"];
+		}
+
+		/// <summary>One checker "T 1" with the given patterns over catalogs PP, KW and TT.</summary>
+		public static CALVARANameCheckerManager Small(string patterns, string allowInvalid = "no")
+		{
+			XmlDocument doc = new XmlDocument();
+			doc.LoadXml("<Config><VersionInfo CreationDate=\"today\"/><NameCheckers AllowInvalidNames=\"" + allowInvalid + "\">" +
+				"<NameChecker ID=\"T\" version=\"1\"><Patterns exceptions=\"EX\">" + patterns + "</Patterns></NameChecker></NameCheckers>" +
+				"<Catalogs><Catalog name=\"PP\"><E value=\"Eng\" descr=\"Engine\"/><E value=\"Brk\" descr=\"Brake\"/></Catalog>" +
+				"<Catalog name=\"KW\"><E value=\"Spd\" descr=\"Speed\"/><E value=\"Max\" descr=\"Maximum\"/><E value=\"Old\" descr=\"Former\" status=\"obsolete\"/></Catalog>" +
+				"<Catalog name=\"TT\"><E value=\"_C\" descr=\"Parameter\"/><E value=\"_A\" descr=\"Axis\"/></Catalog></Catalogs>" +
+				"<Exceptions ID=\"EX\"><E value=\"Legacy_Name\" descr=\"kept\"/></Exceptions></Config>");
+			CALVARANameCheckerManager manager = new CALVARANameCheckerManager();
+			manager.InitNameChecker(CALVARAXmlAccess.CreatePatternAccess(doc), CALVARAXmlAccess.CreateCatalogAccess(doc));
+			return manager;
 		}
 	}
 }
