@@ -1,9 +1,12 @@
 using System;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
 namespace ValreRex.NameChecker.Tests
 {
@@ -12,6 +15,9 @@ namespace ValreRex.NameChecker.Tests
 	/// </summary>
 	static class UI
 	{
+		static Exception answerError;
+		static readonly System.Collections.Generic.List<EventHandler> pending = new System.Collections.Generic.List<EventHandler>();
+
 		public static void Run(Action action)
 		{
 			Exception error = null;
@@ -23,6 +29,12 @@ namespace ValreRex.NameChecker.Tests
 			thread.SetApartmentState(ApartmentState.STA);
 			thread.Start();
 			thread.Join();
+			foreach (EventHandler idle in pending)
+				Application.Idle -= idle;
+			pending.Clear();
+			if (error == null)
+				error = answerError;
+			answerError = null;
 			if (error != null)
 				throw new Exception(error.ToString(), error);
 		}
@@ -41,17 +53,19 @@ namespace ValreRex.NameChecker.Tests
 			EventHandler idle = null;
 			idle = (s, e) =>
 			{
-				foreach (Form form in Application.OpenForms)
+				foreach (Form form in new System.Collections.Generic.List<Form>(Application.OpenForms.Cast<Form>()))
 				{
 					if ((form.Name == formName || form.GetType().Name == formName) && form.Visible)
 					{
 						Application.Idle -= idle;
-						answer(form);
+						try { answer(form); }
+						catch (Exception error) { answerError = error; form.Close(); }
 						return;
 					}
 				}
 			};
 			Application.Idle += idle;
+			pending.Add(idle);
 		}
 
 		public static void Click(Control form, string buttonName)
