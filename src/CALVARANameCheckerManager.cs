@@ -107,15 +107,17 @@ namespace ValreRex.NameChecker
 				}
 			}
 
-			// Both out parameters are overwritten by the checker, so the "not found, trying
-			// default" text set above is lost whenever a fallback checker is used.
-			return nameChecker.CheckName(strName,
+			// The "not found, trying default" text set above goes before the checker's message.
+			string strNotFound = strErrorMsg;
+			E_RESULT eResult = nameChecker.CheckName(strName,
 										out strName,
 										out strLongName,
 										eType,
 										out strErrorMsg,
 										bSilentOnSuccess,
 										bSilentOnError);
+			strErrorMsg = strNotFound + strErrorMsg;
+			return eResult;
 
 		}
 

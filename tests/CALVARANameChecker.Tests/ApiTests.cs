@@ -36,6 +36,7 @@ namespace ValreRex.NameChecker.Tests
 			Assert.Equal(E_RESULT.NOT_VALID, manager.CheckName(ref strName, out strLongName, E_TYPE.DO_TYPE_NO, "Unknown 9", out strErrorMsg, true, true));
 			strName = "Abc1";
 			Assert.Equal(E_RESULT.VALID, manager.CheckName(ref strName, out strLongName, E_TYPE.DO_TYPE_NO, "Unknown 9", out strErrorMsg, true, true));
+			Assert.Equal("Name Checker 'Unknown 9' not found, trying default or first one!", strErrorMsg);
 
 			Assert.Equal(E_RESULT.VALID_BY_EXCEPTION, Config.Checker(manager).CheckName("EngineSpeed", out strName, out strLongName, E_TYPE.DO_TYPE_NO, out strErrorMsg, true, true));
 			Assert.Equal("EngineSpeed", strName);
