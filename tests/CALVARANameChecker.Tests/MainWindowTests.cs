@@ -45,6 +45,13 @@ namespace ValreRex.NameChecker.Tests
 				Check(frm, "Abc-1", "btCancelAll");
 				Assert.Equal(UI.Red, UI.Led(frm));
 				Assert.Equal("Abc-1", UI.Find<TextBox>(frm, "tbName").Text);
+
+				// a checker chosen in the result dialog becomes the main window's, and the LED keeps the result
+				UI.Find<TextBox>(frm, "tbName").Text = "Eng_Spd";
+				UI.Answer("frmNameChecker", dlg => { UI.Find<ComboBox>(dlg, "cbNameBuilder").SelectedItem = "AUTOSAR 4.2"; UI.Click(dlg, "btOK"); });
+				UI.Click(frm, "btCheckName");
+				Assert.Equal("AUTOSAR 4.2", UI.Find<ComboBox>(frm, "cbNameBuilder").Text);
+				Assert.Equal(UI.Green, UI.Led(frm));
 			});
 		}
 
