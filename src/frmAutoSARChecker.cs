@@ -534,6 +534,7 @@ namespace ValreRex.NameChecker
 			E_TYPE		eType = E_TYPE.DO_TYPE_NO;
 
 			bool bBuilt = m_NameCheckerManager.BuildName(strName, out strName, ref eType);
+
 			if (cbNameBuilder.Items.Count > 0)
 			{
 				int nIndex = cbNameBuilder.FindString(m_NameCheckerManager.DefaultNameChecker);
