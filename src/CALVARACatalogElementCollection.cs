@@ -43,13 +43,11 @@ namespace ValreRex.NameChecker
 			{
 				try
 				{
-					// The element is added to the list before the hash table, so if the trimmed
-					// value is a duplicate or null the list keeps an entry the table lacks, and -1
-					// is still returned.
-					int nIndex = objectList.Add(Value);
 					// The key is the trimmed value: " AB" and "AB" collide, and lookups through
-					// this[string] must pass the trimmed form.
+					// this[string] must pass the trimmed form. A duplicate or null value throws
+					// before the list is touched, so list and table stay in step.
 					m_hashTable.Add(Value.Value.Trim() , Value);
+					int nIndex = objectList.Add(Value);
 					return nIndex;
 				}
 				catch(Exception e1)

@@ -99,6 +99,9 @@ namespace ValreRex.NameChecker
 		/// </summary>
 		public bool IsNamePatternMatching(string strName, E_TYPE eType)
 		{
+			m_StatusCollection.Clear();
+			m_arrayListSkipInfo.Clear();
+			m_nStackIndex = 0;
 			m_bError = false;
             m_bTolerated = false;
 

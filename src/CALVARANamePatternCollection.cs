@@ -32,10 +32,10 @@ namespace ValreRex.NameChecker
 			{
 				try
 				{
-					int nRetVal = objectList.Add(Value);
-					// Hashtable.Add throws on a duplicate or null ID; the list add already
-					// happened, so the pattern stays in the list but not the table.
+					// Hashtable.Add throws on a duplicate or null ID before the list add, so
+					// such a pattern is in neither.
 					m_hashTable.Add(Value.ID, Value);
+					int nRetVal = objectList.Add(Value);
 					return nRetVal;
 				}
 				catch (Exception e)

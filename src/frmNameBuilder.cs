@@ -1152,6 +1152,8 @@ namespace ValreRex.NameChecker
 				int    nStringPosition		= 1;
 				E_TYPE eType				= E_TYPE.DO_TYPE_NO;
 				string strErrorMsg;
+				m_arrayListSkipInfo			= null;
+				m_nStackIndex				= 0;
 				E_RESULT result				= m_NamePattern.CheckName(strName, eType, out strErrorMsg);
 				if(result == E_RESULT.VALID ||
 					result == E_RESULT.TOLERATED)

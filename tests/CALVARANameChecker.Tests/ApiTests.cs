@@ -1,5 +1,6 @@
 using System.Collections;
 using System.IO;
+using System.Xml;
 using Xunit;
 
 namespace ValreRex.NameChecker.Tests
@@ -110,6 +111,20 @@ namespace ValreRex.NameChecker.Tests
 			Assert.False(catalogAccess.IsException("XX", "EngineSpeed"));
 			Assert.Equal(new[] { "EngineSpeed" }, catalogAccess.GetExceptions("AUTOSAR"));
 			Assert.Null(catalogAccess.GetExceptions("XX"));
+
+			// a value given twice is warned of and kept once
+			XmlDocument doc = new XmlDocument();
+			doc.LoadXml("<Config><Catalogs><Catalog name='KW'><E value='Spd' descr='Speed'/><E value='Spd ' descr='Again'/></Catalog></Catalogs></Config>");
+			string warning = null;
+			UI.Run(() =>
+			{
+				UI.Answer("MessageBoxForm", box => { warning = box.Text; box.Close(); });
+				catalogAccess = CALVARAXmlAccess.CreateCatalogAccess(doc);
+			});
+			Assert.Equal("CALVARANameChecker", warning);
+			Assert.True(catalogAccess.GetCatalog("KW", out catalog));
+			Assert.Equal(2, catalog.Catalog.Count);
+			Assert.Equal("Speed", catalog.Catalog[1].Description);
 		}
 
 		[Theory]

@@ -69,6 +69,26 @@ namespace ValreRex.NameChecker.Tests
 			Assert.Equal("AB", text);
 			Assert.Equal("Eng_Spd_AB", built);
 			Assert.Equal(E_TYPE.DO_TYPE_ID_PROC_VAR, eType);
+
+			// another pattern and back: the group that the check skipped is skipped again
+			CALVARANameCheckerManager manager = Config.Small("<Pattern ID='A' maxLength='20'><P catalog='PP'/><P min='0'><P>_</P><P catalog='KW'/></P><P>_</P><P catalog='KW'/></Pattern><Pattern ID='B' maxLength='20'><P catalog='PP'/><P>_</P><P catalog='KW'/></Pattern>");
+			string first = null, again = null;
+			UI.Run(() =>
+			{
+				UI.Answer("frmNameBuilder", dlg =>
+				{
+					ComboBox patterns = UI.Find<ComboBox>(dlg, "cbPattern");
+					first = NameLine(dlg);
+					patterns.SelectedIndex = 1;
+					patterns.SelectedIndex = 0;
+					again = NameLine(dlg);
+					UI.Click(dlg, "btCancel");
+				});
+				E_TYPE type = E_TYPE.DO_TYPE_NO;
+				((CALVARANameChecker)manager.NameCheckers["T 1"]).BuildName("Eng_Spd", out built, ref type);
+			});
+			Assert.Equal("Eng_Spd (7)", first);
+			Assert.Equal(first, again);
 		}
 
 		[Fact]

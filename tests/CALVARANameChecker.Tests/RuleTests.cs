@@ -38,6 +38,7 @@ namespace ValreRex.NameChecker.Tests
 		[InlineData("<Pattern ID='A' maxLength='20'><P catalog='PP'/><P max='0'>_</P><P catalog='KW'/></Pattern>", "Eng_Spd", E_RESULT.VALID)]
 		[InlineData("<Pattern ID='A' maxLength='20'><P catalog='PP'/><P max='0'>_</P><P catalog='KW'/></Pattern>", "Eng__Spd", E_RESULT.VALID)]
 		[InlineData("<Pattern ID='A' maxLength='20'><P catalog='PP'/><P max='0'>_</P><P catalog='KW'/></Pattern>", "EngSpd", E_RESULT.NOT_VALID)]
+		[InlineData("<Pattern ID='A' maxLength='20'><P catalog='PP'/><P max='0'>__</P></Pattern>", "Eng__x", E_RESULT.NOT_VALID)]
 		// an optional group
 		[InlineData("<Pattern ID='A' maxLength='20'><P catalog='PP'/><P min='0'><P>_</P><P catalog='KW'/></P></Pattern>", "Eng", E_RESULT.VALID)]
 		[InlineData("<Pattern ID='A' maxLength='20'><P catalog='PP'/><P min='0'><P>_</P><P catalog='KW'/></P></Pattern>", "Eng_Spd", E_RESULT.VALID)]
@@ -70,6 +71,17 @@ namespace ValreRex.NameChecker.Tests
 		public void TypeFromTheTTCatalogOrThePatternMeetsTheExpectedType(string name, E_TYPE expected, E_RESULT result)
 		{
 			Assert.Equal(result, Check(Config.Shipped(), "AUTOSAR 4.2", name, expected));
+		}
+
+		[Fact]
+		public void QuickMatchReportsOnlyTheNameAtHand()
+		{
+			CALVARANameCheckerManager manager = Config.Small("<Pattern ID='A' maxLength='20'><P catalog='PP'/><P>_</P><P catalog='KW'/></Pattern>");
+			CALVARANamePattern pattern = ((CALVARANameChecker)manager.NameCheckers["T 1"]).NamePattern[0];
+			Assert.True(pattern.IsNamePatternMatching("Eng_Spd", E_TYPE.DO_TYPE_NO));
+			int nStatus = pattern.Status.Count;
+			Assert.True(pattern.IsNamePatternMatching("Eng_Spd", E_TYPE.DO_TYPE_NO));
+			Assert.Equal(nStatus, pattern.Status.Count);
 		}
 
 		[Fact]
