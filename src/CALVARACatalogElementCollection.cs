@@ -48,6 +48,8 @@ namespace ValreRex.NameChecker
 					// before the list is touched, so list and table stay in step.
 					m_hashTable.Add(Value.Value.Trim() , Value);
 					int nIndex = objectList.Add(Value);
+					m_nMaxNameLength = -1;
+					m_strMaxName = null;
 					return nIndex;
 				}
 				catch(Exception e1)
@@ -86,6 +88,8 @@ namespace ValreRex.NameChecker
 			// Uses the trimmed value, matching the key used in Add.
 			m_hashTable.Remove(catalogElement.Value.Trim());
 			objectList.RemoveAt(nIndex);
+			m_nMaxNameLength = -1;
+			m_strMaxName = null;
 		}
 
 		/// <summary>Removes all elements from the collection</summary>
@@ -93,6 +97,8 @@ namespace ValreRex.NameChecker
 		{
 			objectList.Clear();
 			m_hashTable.Clear();
+			m_nMaxNameLength = -1;
+			m_strMaxName = null;
 		}
 
 		/// <summary>Retrieves the number of elements in the list</summary>
@@ -230,8 +236,7 @@ namespace ValreRex.NameChecker
 		{
 			get
 			{
-				// Computed once and cached; later Add, RemoveAt or Clear do not reset it, so the
-				// cached value can go stale.
+				// Computed once and cached until the next Add, RemoveAt or Clear.
 				if(m_nMaxNameLength == -1)
 				{
 					// The foreach casts each element to CatalogElement, so elements of another
@@ -254,8 +259,8 @@ namespace ValreRex.NameChecker
 		{
 			get
 			{
-				// Cached like MaxNameLength; with no leaf entries it becomes "" and is not
-				// rescanned.
+				// Cached like MaxNameLength; with no leaf entries it becomes "" until the
+				// collection changes.
 				if(m_strMaxName == null)
 				{
 					m_strMaxName = "";

@@ -452,6 +452,7 @@ namespace ValreRex.NameChecker
 					eRetVal = E_RESULT.CANCEL_ALL;
 				else if (frmNC.IgnoreAll == true)
 					eRetVal = E_RESULT.IGNORE_ALL;
+				frmNC.Dispose();
 				return eRetVal;
 			}
 
@@ -564,6 +565,7 @@ namespace ValreRex.NameChecker
 						eRetVal = E_RESULT.CANCEL_ALL;
 					else if (frmNC.IgnoreAll == true)
 						eRetVal = E_RESULT.IGNORE_ALL;
+					frmNC.Dispose();
 				}
 			}
 			else
@@ -591,6 +593,7 @@ namespace ValreRex.NameChecker
 						eRetVal = E_RESULT.CANCEL_ALL;
 					else if (frmNC.IgnoreAll == true)
 						eRetVal = E_RESULT.IGNORE_ALL;
+					frmNC.Dispose();
 				}
 			}
 			return eRetVal;
@@ -606,12 +609,14 @@ namespace ValreRex.NameChecker
 			{
 				strValidName = frmNB.BuiltName;
 				eType = frmNB.TypeID;
+				frmNB.Dispose();
 				return true;
 			}
 			else
 			{
 				strValidName = "";
 				eType = E_TYPE.DO_TYPE_NO;
+				frmNB.Dispose();
 				return false;
 			}
 		}

@@ -247,7 +247,7 @@ namespace ValreRex.NameChecker
 			if (strNameChecking.Length > 0)
 			{
 				strCheckResult += string.Format("Last character(s) '{0}' not found in catalog or no delimiter!", strNameChecking);
-				CALVARANamePattern.StatusElement elemRest = new CALVARANamePattern.StatusElement(strNameChecking, "End of name", string.Format("Last character(s) '{0}' not found in catalog or no delimiter!", strNameChecking), strName.IndexOf(strNameChecking)+1, true);
+				CALVARANamePattern.StatusElement elemRest = new CALVARANamePattern.StatusElement(strNameChecking, "End of name", string.Format("Last character(s) '{0}' not found in catalog or no delimiter!", strNameChecking), strName.LastIndexOf(strNameChecking)+1, true);
 				m_StatusCollection.Add(elemRest);
 				m_bError = true;
 			}
@@ -688,7 +688,7 @@ namespace ValreRex.NameChecker
 									// Search with the rest ...
 									strTemp = strName.Substring(strCatalog.Length, 1);
 									strName = strName.Substring(strCatalog.Length);
-									nStringLength = Math.Min(nStringLength, strName.Length);
+									nStringLength = Math.Max(1, Math.Min(nStringLength - strCatalog.Length, strName.Length));
 									nTempLength = 1;
 									strCatalog = null;
 									continue;

@@ -413,7 +413,8 @@ namespace ValreRex.NameChecker
 				StreamReader configStream = new StreamReader(Assembly.GetExecutingAssembly().GetManifestResourceStream("ValreRex.NameChecker.CALVARANameChecker.config"));
 
 				XmlDocument	doc = new System.Xml.XmlDocument();
-				doc.Load(configStream);
+				using (configStream)
+					doc.Load(configStream);
 
 				VITXML calvaraXML = new VITXML(doc);
 				m_strXmlDate = calvaraXML.GetAttribute(null, "VersionInfo", "CreationDate");
@@ -631,6 +632,7 @@ namespace ValreRex.NameChecker
 		{
 			frmAbout dlg = new frmAbout(this);
 			dlg.ShowDialog();
+			dlg.Dispose();
 		}
 	}
 } //namespace ValreRex.NameChecker

@@ -262,6 +262,7 @@ namespace ValreRex.NameChecker
 			// Text boxes are sized to fit this sample text plus borders, so all free-text fields
 			// have the same width.
 			int nTextWidth   = (int)(g.MeasureString("ACTION_xxxxxxxxxxxxxxxxxxxxxxxx", this.Font).Width + 4);
+			g.Dispose();
 			m_nTextBoxWidth = nWidthBorder + nTextWidth;
 
 			if (m_NameCheckerManager != null)
@@ -704,7 +705,7 @@ namespace ValreRex.NameChecker
 								{
 									sub = strName.Substring(strFound.Length, 1);
 									strName = strName.Substring(strFound.Length);
-									nSubLen = Math.Min(nSubLen, strName.Length);
+									nSubLen = Math.Max(1, Math.Min(nSubLen - strFound.Length, strName.Length));
 									nStringIndex = 1;
 									strFound = null;
 									continue;
@@ -1353,6 +1354,7 @@ namespace ValreRex.NameChecker
 			{
 				m_eType = m_NamePattern.Type;
 			}
+			GenerateName();
 			if(BuiltName.Length > m_NamePattern.MaxNameLength)
 			{
 				MessageBox.Show(this, 
@@ -1362,7 +1364,6 @@ namespace ValreRex.NameChecker
 					MessageBoxIcon.Warning);
 				return;
 			}
-			GenerateName();
 			string strErrorMsg;
 			E_RESULT result = m_NamePattern.CheckName(m_strName, m_eType, out strErrorMsg);
 
@@ -1413,6 +1414,7 @@ namespace ValreRex.NameChecker
 			frm.Type		   = m_eType;
 			frm.CheckedName    = m_strName;
 			frm.ShowDialog();
+			frm.Dispose();
 		}
 		
 		private void btHelp_Click(object sender, EventArgs e)

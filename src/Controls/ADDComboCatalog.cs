@@ -70,6 +70,7 @@ namespace ValreRex.NameChecker.Controls
                     e.Graphics.DrawString(strDescription, e.Font, myBrush, e.Bounds.Left + m_nValueWidth + nSeparatorWidth, e.Bounds.Top);
                 }
             }
+            myBrush.Dispose();
 
             base.OnDrawItem(e); 
         }
