@@ -26,8 +26,8 @@ namespace ValreRex.NameChecker.Tests
 			return UI.Find<Label>(builder, "lblName").Text;
 		}
 
-		/// <summary>Opens the builder through the manager on a name, lets job act on it, returns the result.</summary>
-		static bool Build(string name, System.Action<Form> job, out string built, out E_TYPE eType)
+		/// <summary>Opens the builder through the manager (the shipped one unless given) on a name, lets job act on it, returns the result.</summary>
+		static bool Build(string name, System.Action<Form> job, out string built, out E_TYPE eType, CALVARANameCheckerManager manager = null)
 		{
 			bool ok = false;
 			string result = null;
@@ -35,7 +35,7 @@ namespace ValreRex.NameChecker.Tests
 			UI.Run(() =>
 			{
 				UI.Answer("frmNameBuilder", job);
-				ok = Config.Shipped().BuildName(name, out result, ref type);
+				ok = (manager ?? Config.Shipped()).BuildName(name, out result, ref type);
 			});
 			built = result;
 			eType = type;
@@ -73,20 +73,15 @@ namespace ValreRex.NameChecker.Tests
 			// another pattern and back: the group that the check skipped is skipped again
 			CALVARANameCheckerManager manager = Config.Small("<Pattern ID='A' maxLength='20'><P catalog='PP'/><P min='0'><P>_</P><P catalog='KW'/></P><P>_</P><P catalog='KW'/></Pattern><Pattern ID='B' maxLength='20'><P catalog='PP'/><P>_</P><P catalog='KW'/></Pattern>");
 			string first = null, again = null;
-			UI.Run(() =>
+			Build("Eng_Spd", dlg =>
 			{
-				UI.Answer("frmNameBuilder", dlg =>
-				{
-					ComboBox patterns = UI.Find<ComboBox>(dlg, "cbPattern");
-					first = NameLine(dlg);
-					patterns.SelectedIndex = 1;
-					patterns.SelectedIndex = 0;
-					again = NameLine(dlg);
-					UI.Click(dlg, "btCancel");
-				});
-				E_TYPE type = E_TYPE.DO_TYPE_NO;
-				((CALVARANameChecker)manager.NameCheckers["T 1"]).BuildName("Eng_Spd", out built, ref type);
-			});
+				ComboBox patterns = UI.Find<ComboBox>(dlg, "cbPattern");
+				first = NameLine(dlg);
+				patterns.SelectedIndex = 1;
+				patterns.SelectedIndex = 0;
+				again = NameLine(dlg);
+				UI.Click(dlg, "btCancel");
+			}, out built, out eType, manager);
 			Assert.Equal("Eng_Spd (7)", first);
 			Assert.Equal(first, again);
 		}
