@@ -286,7 +286,7 @@ namespace ValreRex.NameChecker
 			if (m_xml != null)
 			{
 				// Only the exact lowercase "yes" turns this on.
-				m_bAllowInvalidNames = m_xml.GetAttribute(null, "NameCheckers", "AllowInvalidNames") == "yes" ? true : false;
+				m_bAllowInvalidNames = m_xml.GetAttribute(null, "NameCheckers", "AllowInvalidNames") == "yes";
 				// Identification
 				m_strNameOfNameChecker = m_xml.GetAttribute(m_xmlNodeChecker, "ID");
 				m_strVersion = m_xml.GetAttribute(m_xmlNodeChecker, "version");

@@ -110,8 +110,8 @@ namespace ValreRex.NameChecker
 			string strDummy = "";
 			// The position is 1-based because the status entries report 1-based character
 			// positions.
-			int nStringPosition = (int)1; // VisualBasic strings start always with 1
-			CheckName(ref strNameChecking, ref eActualType, m_Pattern, false, false, ref strDummy, (int)2, ref nStringPosition);
+			int nStringPosition = 1; // VisualBasic strings start always with 1
+			CheckName(ref strNameChecking, ref eActualType, m_Pattern, false, false, ref strDummy, 2, ref nStringPosition);
 			return (!m_bError);
 		}
 		#endregion
@@ -145,7 +145,7 @@ namespace ValreRex.NameChecker
 			}
 
 			E_TYPE eActualType = E_TYPE.DO_TYPE_NO;
-			int nStringPosition = (int)1;
+			int nStringPosition = 1;
             bool bNotValid = true;
 			// int.MaxValue marks the first pass. After that pass the index is set to the number of
 			// recorded skip points and then counted down, so the deepest optional or multiple
@@ -204,7 +204,7 @@ namespace ValreRex.NameChecker
 				// Every attempt starts from the full name, position 1 and an empty message.
 				// Otherwise the leftovers of the failed pass would be checked again.
 				strNameChecking = strName;
-				nStringPosition = (int)1;
+				nStringPosition = 1;
 				strCheckResult = "";
 				m_StatusCollection = new CALVARAStatusElementCollection();
 			}
@@ -253,7 +253,7 @@ namespace ValreRex.NameChecker
 			}
             else if (strName.Length == 0 && m_bError)
             {
-                strCheckResult = strCheckResult + string.Format("An empty name is not valid!", strNameChecking);
+                strCheckResult = strCheckResult + "An empty name is not valid!";
                 CALVARANamePattern.StatusElement elemEmptyName = new CALVARANamePattern.StatusElement(null, "Empty name", "An empty name is not valid!", 0, true);
                 m_StatusCollection.Add(elemEmptyName);
             }

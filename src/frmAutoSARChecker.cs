@@ -440,7 +440,7 @@ namespace ValreRex.NameChecker
 			}
 			catch (Exception e)
 			{
-				MessageBox.Show((IWin32Window)this, "Loading XML Configuration failed!\nReason: " + e.Message, "CALVARA AutoSARChecker",
+				MessageBox.Show(this, "Loading XML Configuration failed!\nReason: " + e.Message, "CALVARA AutoSARChecker",
 								MessageBoxButtons.OK, MessageBoxIcon.Warning);
 			}
 			if (cbNameBuilder.Items.Count > 0)

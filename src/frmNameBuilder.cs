@@ -1112,11 +1112,9 @@ namespace ValreRex.NameChecker
 			}
 			else
 			{
-				string strId;
 				CALVARANamePattern local_namePattern;
 				for (j=0; j<cbPattern.Items.Count; j++)
 				{
-					strId = (string)cbPattern.Items[j];
 					local_namePattern = m_NameChecker.NamePattern[j];
 					if(local_namePattern.Type == E_TYPE.DO_TYPE_NO)
 					{
@@ -1257,7 +1255,6 @@ namespace ValreRex.NameChecker
 					if (patternElement.Catalog != null)
 					{
 						Point pt2 = new Point(pt.X, pt.Y + CONTROL_OFFSET);
-						int nTabIdx = c1.TabIndex + 1;
 						CreateComboBox(pt2, patternElement);
 					}
 				}
@@ -1685,7 +1682,7 @@ namespace ValreRex.NameChecker
 			ValreRex.NameChecker.Controls.ADDComboCatalog newCb = 
 				new ValreRex.NameChecker.Controls.ADDComboCatalog();
 			newCb.DropDownStyle = ComboBoxStyle.DropDownList;
-			newCb.Font          = new Font("Tahoma", 8.25f, FontStyle.Regular, GraphicsUnit.Point, ((System.Byte)(0)));
+			newCb.Font          = new Font("Tahoma", 8.25f, FontStyle.Regular, GraphicsUnit.Point, 0);
 			newCb.Location      = ptPosition;
 			newCb.Name          = "cb" + m_nTabIndex;
 			Graphics g           = newCb.CreateGraphics();
@@ -1836,7 +1833,7 @@ namespace ValreRex.NameChecker
 		private TextBox CreateTextBox(Point ptPosition)
 		{
 			TextBox newTb        = new TextBox();
-			newTb.Font			 = new Font("Tahoma", 8.25f, FontStyle.Regular, GraphicsUnit.Point, ((System.Byte)(0)));
+			newTb.Font			 = new Font("Tahoma", 8.25f, FontStyle.Regular, GraphicsUnit.Point, 0);
 			newTb.Location		 = ptPosition;
 			newTb.Size			 = new Size(m_nTextBoxWidth, 21);
 			newTb.Name 		     = "tb" + m_nTabIndex;

@@ -28,9 +28,6 @@ namespace ValreRex.NameChecker
             ERROR = 3
 		}
 
-		// Constants
-		private const int LVM_FIRST = 0x1000;        // ListView messages
-
 		// This is the container for the designer.
 		private System.ComponentModel.IContainer components = null;
 		// Labels
