@@ -945,10 +945,10 @@ namespace ValreRex.NameChecker
 							m_nStackIndex ++;
 						}
 						
-						// bDummy is true when the group matched nothing.
-						bool bDummy = (! CheckName(ref strName, ref eType, patterElem.SubElements, patterElem.Optional, patterElem.Multiple, ref strErrorMsg, patterElem.SubElements.Count, ref nStringPosition));
+						// bNothingMatched is true when the group matched nothing.
+						bool bNothingMatched = (! CheckName(ref strName, ref eType, patterElem.SubElements, patterElem.Optional, patterElem.Multiple, ref strErrorMsg, patterElem.SubElements.Count, ref nStringPosition));
 						strTemp = "";
-						if (!bDummy)
+						if (!bNothingMatched)
 						{
 							bDone = true;
 							if (!patterElem.Multiple)

@@ -561,10 +561,10 @@ namespace ValreRex.NameChecker
 			string strMessage;
 			if( m_NameChecker != null && !m_bForceSelect )
 			{
-				CALVARANamePattern nameChecker = m_NameChecker.FindMatchingPattern( tbName.Text, m_eType );
-				if( nameChecker != null )
+				CALVARANamePattern matchingPattern = m_NameChecker.FindMatchingPattern( tbName.Text, m_eType );
+				if( matchingPattern != null )
 				{
-					m_NamePattern = nameChecker;
+					m_NamePattern = matchingPattern;
 				
 					int index = cbPattern.FindString( m_NamePattern.ID );
 					if( index != -1 )
@@ -634,11 +634,11 @@ namespace ValreRex.NameChecker
         //--------------------------------------------------------------
 		private void btHelp_Click(object sender, System.EventArgs e)
 		{
-			String strWorking1 = Assembly.GetExecutingAssembly().Location;
-			strWorking1 = Path.GetDirectoryName(strWorking1);
+			String strHelpPath = Assembly.GetExecutingAssembly().Location;
+			strHelpPath = Path.GetDirectoryName(strHelpPath);
 			// The help file is expected next to the executing assembly.
-			strWorking1 += "\\CALVARANameChecker.chm";
-			Help.ShowHelp( this, strWorking1, "CALVARANameChecker\\CALVARA_Name_Checker_Result.htm" );
+			strHelpPath += "\\CALVARANameChecker.chm";
+			Help.ShowHelp( this, strHelpPath, "CALVARANameChecker\\CALVARA_Name_Checker_Result.htm" );
 		}
 
         //--------------------------------------------------------------
